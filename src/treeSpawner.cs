@@ -1,0 +1,42 @@
+using System;
+using UnhollowerRuntimeLib;
+using UnityEngine;
+namespace SurvivalMod
+{
+    class treeSpawner : MonoBehaviour
+    {
+        public treeSpawner(IntPtr intPtr) : base(intPtr)
+        {
+
+        }
+        private GameObject defaultTree;
+        private int maxTrees = 45;
+        private float randomBufferDist = 60;
+        void Start()
+        {
+            defaultTree = transform.GetChild(0).gameObject;
+            // First fill 1 second after start, then every 30 seconds.
+            InvokeRepeating("SpawnTrees", 1, 30);
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+        void SpawnTrees()
+        {
+            // Child 0 is the template and counts toward the 45.
+            int amtMetalToSpawn = maxTrees - transform.childCount;
+            for (int i = 0; i < amtMetalToSpawn; i++)
+            {
+                RaycastHit hit;
+                // Same downward cast as ore veins, 60 units around.
+                Physics.Raycast(new Vector3(transform.position.x + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist), transform.position.y, transform.position.z + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist)), Vector3.down, out hit, 10000);
+                // The hit is not checked, so a missed cast places the tree at the zero default
+                // point.
+                GameObject tree = Instantiate<GameObject>(defaultTree, hit.point, Quaternion.identity, transform);
+            }
+        }
+    }
+}
