@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using StressLevelZero.Pool;
 using StressLevelZero.Interaction;
-using NewBehaviourScript;
 using UnityEngine.UI;
 using MelonLoader;
 
