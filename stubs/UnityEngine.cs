@@ -230,19 +230,20 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal static readonly List<GameObject> pendingDestroy = new List<GameObject>();
+        static long frames;
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
         internal class Invocation { public string method; public float due; public float repeat; }
 
         public static void Run(float seconds)
         {
-            for (float t = 0f; t < seconds - FrameTime / 2; t += FrameTime) Step();
+            for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--) Step();
         }
 
         public static void Step()
         {
             Time.deltaTime = Time.fixedDeltaTime = FrameTime;
-            Time.time += FrameTime;
+            Time.time = ++frames * FrameTime;
             foreach (var mb in Behaviours())
             {
                 if (!mb.started) { mb.started = true; Call(mb, "Start"); }
@@ -250,7 +251,7 @@ namespace UnityEngine
             }
             foreach (var mb in Behaviours()) Call(mb, "FixedUpdate");
             foreach (var mb in Behaviours())
-                foreach (var inv in mb.invokes.Where(i => i.due <= Time.time).ToArray())
+                foreach (var inv in mb.invokes.Where(i => i.due < Time.time + FrameTime / 2).ToArray())
                 {
                     if (!mb.invokes.Contains(inv)) continue;
                     if (inv.repeat > 0f) inv.due += inv.repeat; else mb.invokes.Remove(inv);

@@ -1,0 +1,144 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace SurvivalMod.Tests
+{
+    public class WorldTests
+    {
+        [Fact]
+        public void ChoppedTreeFallsAndTurnsIntoLogs()
+        {
+            Host.Load();
+            GameObject tree = Host.Find("Tree");
+            Host.Hit(tree, 9);
+            Assert.Equal(0, tree.GetComponent<AudioSource>().playCount);
+            for (int i = 0; i < 10; i++) Host.Hit(tree, 20);
+            Assert.Equal(10, tree.GetComponent<AudioSource>().playCount);
+            Assert.Equal(10, tree.GetComponent<ParticleSystem>().playCount);
+            Assert.False(tree.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(3f, tree.GetComponent<Rigidbody>().torque.x, 3);
+            Engine.Step();
+            Assert.True(tree);
+
+            tree.transform.rotation = Quaternion.Euler(0, 0, 58);
+            Vector3 at = tree.transform.position;
+            Engine.Step();
+            Assert.False(tree);
+            GameObject logs = Host.Named("TreeLogs(Clone)").Single();
+            Assert.Equal(at, logs.transform.position);
+            Assert.Equal(58f, logs.transform.eulerAngles.z, 3);
+        }
+
+        [Fact]
+        public void TreeSpawnerFillsTreeParentOnTheGround()
+        {
+            Host.Load();
+            Transform trees = Host.Find("TreeParent").transform;
+            Engine.Run(0.9f);
+            Assert.Equal(1, trees.childCount);
+            Engine.Run(0.1f);
+            Assert.Equal(45, trees.childCount);
+            for (int i = 1; i < 45; i++)
+            {
+                Vector3 p = trees.GetChild(i).position;
+                Assert.InRange(p.y, 200f, 200.25f);
+                Assert.InRange(p.x, -60f, 60f);
+                Assert.InRange(p.z, -60f, 60f);
+            }
+            for (int i = 1; i < 6; i++) Object.Destroy(trees.GetChild(i).gameObject);
+            Engine.Run(29.9f);
+            Assert.Equal(40, trees.childCount);
+            Engine.Run(0.1f);
+            Assert.Equal(45, trees.childCount);
+        }
+
+        [Fact]
+        public void BrokenBushLeavesSticksAndBushesAndSticksStayCapped()
+        {
+            Host.Load();
+            Transform bushes = Host.Find("BushParent").transform, sticks = Host.Find("StickParent").transform;
+            Engine.Run(1f);
+            Assert.Equal(40, bushes.childCount);
+            for (int i = 0; i < 52; i++) Object.Instantiate(Host.Find("BushSticks"), Vector3.zero, Quaternion.identity, sticks);
+            GameObject oldest = sticks.GetChild(0).gameObject, bush = bushes.GetChild(5).gameObject;
+
+            Host.Hit(bush, 12);
+            Assert.Equal(52, sticks.childCount);
+            Host.Hit(bush, 8);
+            Engine.Step();
+            Assert.False(bush);
+            Assert.False(oldest);
+            Assert.Equal(50, sticks.childCount);
+            Assert.Equal(bush.transform.position, sticks.GetChild(49).position);
+            Assert.Equal(39, bushes.childCount);
+        }
+
+        [Fact]
+        public void MinedVeinDropsOreAndSpawnerTopsUpVeinsOnTerrain()
+        {
+            Host.Load();
+            Object.Destroy(Host.Find("rockParent"));
+            GameObject vein = Host.Find("OreVeinParent").transform.GetChild(0).gameObject;
+            Engine.Run(2f);
+            Transform veins = Host.Find("OreVeinParent").transform;
+            Assert.Equal(10, veins.childCount);
+            for (int i = 1; i < 10; i++)
+            {
+                Assert.Equal(200f, veins.GetChild(i).position.y, 3);
+                Assert.Equal(270f, veins.GetChild(i).eulerAngles.x, 3);
+            }
+
+            Host.Hit(vein, 100);
+            Host.Hit(vein, 100);
+            Assert.Equal(2, vein.GetComponent<AudioSource>().playCount);
+            Assert.Equal(2, vein.GetComponent<ParticleSystem>().playCount);
+            GameObject ores = Host.Named("OreVeinOres(Clone)").Single();
+            Assert.Equal(vein.transform.position + Vector3.up * 3, ores.transform.position);
+            Vector3 push = ores.transform.GetChild(0).GetComponent<Rigidbody>().force;
+            Assert.InRange(push.x, -2f, 1f);
+            Assert.Equal(0f, push.y);
+            Assert.InRange(push.z, -2f, 1f);
+            Engine.Step();
+            Assert.False(vein);
+            Assert.Equal(9, veins.childCount);
+        }
+
+        [Fact]
+        public void VeinSpawnSkipsRaysThatMissTerrain()
+        {
+            Host.Load();
+            GameObject roof = new GameObject("Roof");
+            roof.AddComponent<Collider>();
+            roof.transform.position = new Vector3(0, 230, 0);
+            roof.transform.localScale = new Vector3(200, 1, 200);
+            Engine.Run(2f);
+            Assert.Equal(1, Host.Find("OreVeinParent").transform.childCount);
+
+            Object.Destroy(roof);
+            Host.Find("OreVeinParent").transform.position = new Vector3(1000, 260, 0);
+            Engine.Run(60f);
+            Assert.Equal(1, Host.Find("OreVeinParent").transform.childCount);
+        }
+
+        [Fact]
+        public void RockSpawnerFillsRockParentBelowIt()
+        {
+            Host.Load();
+            Transform rocks = Host.Find("rockParent").transform;
+            Assert.Equal(50, rocks.childCount);
+            for (int i = 1; i < 50; i++)
+            {
+                Vector3 p = rocks.GetChild(i).position;
+                Assert.Equal(200f, p.y);
+                Assert.InRange(p.x, -30f, 30f);
+                Assert.InRange(p.z, -30f, 30f);
+            }
+            for (int i = 1; i < 11; i++) Object.Destroy(rocks.GetChild(i).gameObject);
+            Engine.Run(29.9f);
+            Assert.Equal(40, rocks.childCount);
+            Engine.Run(0.1f);
+            Assert.Equal(50, rocks.childCount);
+        }
+    }
+}
