@@ -55,10 +55,10 @@ namespace CustomMaps
             }
             Obj("cabinStructure", null, -130, 200, -10);
             Obj("blueprintTarget", null, 0, 100, 0, typeof(MeshFilter));
-            GameObject gun = Obj("Blueprint Gun", null, 100, 202, 30, typeof(InteractableHost), typeof(Grip));
-            gun.transform.rotation = Quaternion.Euler(90, 0, 0);
-            Obj("Emitter", gun, 100, 201.7f, 30);
+            GameObject gun = Obj("Blueprint Gun", null, 100, 202, 30, typeof(InteractableHost), typeof(Grip), typeof(Collider));
+            Obj("Emitter", gun, 100, 202, 30.3f);
             Obj("Screen", gun, 100, 202, 30, typeof(Text));
+            gun.transform.rotation = Quaternion.Euler(90, 0, 0);
 
             Box("SafetyNet", null, new Vector3(0, 150, 0), new Vector3(1000, 1, 1000));
             Obj("FoodBar", Obj("FoodMeter", null, 0, 100, 0), 0, 100, 0, typeof(Slider), typeof(AudioSource));

@@ -22,11 +22,11 @@ namespace UnityEngine
         // False for null and for destroyed objects, as in Unity.
         public static implicit operator bool(Object o) { return o != null && !o.destroyed; }
 
-        // Takes effect at the end of the frame.
+        // Takes effect at the end of the frame. The mod destroys only whole objects.
         public static void Destroy(Object obj)
         {
-            var go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null && !Engine.pendingDestroy.Contains(go)) Engine.pendingDestroy.Add(go);
+            var go = (GameObject)obj;
+            if (!Engine.pendingDestroy.Contains(go)) Engine.pendingDestroy.Add(go);
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
@@ -215,7 +215,7 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         // About the local axes, in degrees.

@@ -94,7 +94,7 @@ namespace SurvivalMod.Tests
             Assert.Equal(2, vein.GetComponent<AudioSource>().playCount);
             Assert.Equal(2, vein.GetComponent<ParticleSystem>().playCount);
             GameObject ores = Host.Named("OreVeinOres(Clone)").Single();
-            Assert.Equal(vein.transform.position + Vector3.up * 3, ores.transform.position);
+            Assert.Equal(vein.transform.position + new Vector3(0, 3, 0), ores.transform.position);
             Vector3 push = ores.transform.GetChild(0).GetComponent<Rigidbody>().force;
             Assert.InRange(push.x, -2f, 1f);
             Assert.Equal(0f, push.y);
