@@ -40,8 +40,7 @@ namespace CustomMaps
             string[] items = { "MetalIngot", "AmmoBoxLight", "Eder22Slide", "Eder22Barrel", "Eder22Grip", "nullSteak" };
             for (int i = 0; i < items.Length; i++) Box(items[i], null, new Vector3(-120, 201, 60 - 5 * i), new Vector3(0.3f, 0.2f, 0.6f));
 
-            Obj("craftingStation", null, 100, 200, 0, typeof(AudioSource));
-            Station(GameObject.Find("craftingStation"));
+            Station(Obj("craftingStation", null, 100, 200, 0, typeof(AudioSource)));
             Station(Obj("Forge", Obj("forgeParent", null, 100, 200, 10), 100, 200, 10));
             Station(Obj("stickGrillStructure", null, 100, 200, 20));
 

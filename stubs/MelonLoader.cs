@@ -21,14 +21,12 @@ namespace MelonLoader
             Name = name;
             Version = version;
             Author = author;
-            DownloadLink = downloadLink;
         }
 
         public Type SystemType { get; }
         public string Name { get; }
         public string Version { get; }
         public string Author { get; }
-        public string DownloadLink { get; }
     }
 
     // Marks a component type that the loader registers in Il2Cpp.

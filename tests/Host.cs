@@ -46,7 +46,6 @@ namespace SurvivalMod.Tests
         // Loads the map with no save file and empty static lists, then runs the first frame.
         public static void Load(string map = "TheFordest")
         {
-            Start();
             File.Delete(SaveFile);
             structureParser.structures.Clear();
             BlueprintGun.allBlueprints.Clear();
