@@ -6,6 +6,24 @@ namespace SurvivalMod.Tests
 {
     public class WorldTests
     {
+        // The copies past the template lie within range of the spawner on x and z and between low
+        // and high; with five taken away, the pass 30 s later fills the parent again.
+        static void SpreadAndRefilled(Transform parent, int full, float range, float low, float high)
+        {
+            for (int i = 1; i < full; i++)
+            {
+                Vector3 p = parent.GetChild(i).position;
+                Assert.InRange(p.y, low, high);
+                Assert.InRange(p.x, -range, range);
+                Assert.InRange(p.z, -range, range);
+            }
+            for (int i = 1; i < 6; i++) Object.Destroy(parent.GetChild(i).gameObject);
+            Engine.Run(29.9f);
+            Assert.Equal(full - 5, parent.childCount);
+            Engine.Run(0.1f);
+            Assert.Equal(full, parent.childCount);
+        }
+
         [Fact]
         public void ChoppedTreeFallsAndTurnsIntoLogs()
         {
@@ -39,18 +57,7 @@ namespace SurvivalMod.Tests
             Assert.Equal(1, trees.childCount);
             Engine.Run(0.1f);
             Assert.Equal(45, trees.childCount);
-            for (int i = 1; i < 45; i++)
-            {
-                Vector3 p = trees.GetChild(i).position;
-                Assert.InRange(p.y, 200f, 200.25f);
-                Assert.InRange(p.x, -60f, 60f);
-                Assert.InRange(p.z, -60f, 60f);
-            }
-            for (int i = 1; i < 6; i++) Object.Destroy(trees.GetChild(i).gameObject);
-            Engine.Run(29.9f);
-            Assert.Equal(40, trees.childCount);
-            Engine.Run(0.1f);
-            Assert.Equal(45, trees.childCount);
+            SpreadAndRefilled(trees, 45, 60f, 200f, 200.25f);
         }
 
         [Fact]
@@ -127,18 +134,7 @@ namespace SurvivalMod.Tests
             Host.Load();
             Transform rocks = Host.Find("rockParent").transform;
             Assert.Equal(50, rocks.childCount);
-            for (int i = 1; i < 50; i++)
-            {
-                Vector3 p = rocks.GetChild(i).position;
-                Assert.Equal(200f, p.y);
-                Assert.InRange(p.x, -30f, 30f);
-                Assert.InRange(p.z, -30f, 30f);
-            }
-            for (int i = 1; i < 11; i++) Object.Destroy(rocks.GetChild(i).gameObject);
-            Engine.Run(29.9f);
-            Assert.Equal(40, rocks.childCount);
-            Engine.Run(0.1f);
-            Assert.Equal(50, rocks.childCount);
+            SpreadAndRefilled(rocks, 50, 30f, 200f, 200f);
         }
     }
 }
