@@ -41,6 +41,8 @@ namespace SurvivalMod
 
         public bool buildMode = true;
 
+        bool touchpadUp;
+
         public BlueprintGun(IntPtr intPtr) : base(intPtr) { }
 
         void Start()
@@ -104,13 +106,14 @@ namespace SurvivalMod
                             target.transform.rotation = Quaternion.Euler(new Vector3(transform.rotation.x, (transform.rotation.y * 100f) - 360f, transform.rotation.z));
                         }
                     }
-                    // B or touchpad pushed up toggles between build and destroy mode; the touchpad
-                    // branch fires every step while held, not once per press.
-                    if (hand.controller.GetBButtonDown() || hand.controller.GetTouchpadAxis().y >= 0.8f)
+                    // B or touchpad pushed up toggles between build and destroy mode, once per
+                    // press.
+                    if (hand.controller.GetBButtonDown() || (hand.controller.GetTouchpadAxis().y >= 0.8f && !touchpadUp))
                     {
                         buildMode = !buildMode;
                         refreshUI();
                     }
+                    touchpadUp = hand.controller.GetTouchpadAxis().y >= 0.8f;
                     // Placement needs a trigger press, a ray hit, the cooldown elapsed and build
                     // mode; the placed copy takes the preview's rotation.
                     if (hand.controller.GetPrimaryInteractionButtonDown() && Physics.Raycast(emmiter.position, emmiter.transform.forward, 20f) && fireTick >= fireRate && buildMode)
@@ -123,8 +126,7 @@ namespace SurvivalMod
                     {
                         if (hand.controller.GetPrimaryInteractionButtonDown())
                         {
-                            // This raycast passes layer mask 0, so it tests against no layers.
-                            Physics.Raycast(emmiter.position, emmiter.transform.forward, out hitt, 20f, 0);
+                            Physics.Raycast(emmiter.position, emmiter.transform.forward, out hitt, 20f);
                             if (hitt.transform != null && hitt.transform.GetComponent<blueprintHandler>())
                             {
                                 Destroy(hitt.transform.gameObject);
@@ -138,7 +140,7 @@ namespace SurvivalMod
             {
                 if (target != null)
                 {
-                    if (target.GetComponent<MeshFilter>().mesh != null)
+                    if (target.GetComponent<MeshFilter>().sharedMesh != null)
                     {
                         target.GetComponent<MeshFilter>().mesh = null;
                     }

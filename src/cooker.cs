@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using StressLevelZero.Interaction;
 using MelonLoader;
@@ -33,14 +34,16 @@ namespace SurvivalMod
         {
             MelonLogger.Log("Cooker Button Clicked");
             Collider[] items = Physics.OverlapSphere(sphereChecker.position, 1f);
+            List<GameObject> cooked = new List<GameObject>();
             foreach (Collider i in items)
             {
                 if (i != null)
                 {
-                    // Matched by the root object's name, so every collider of one rat spawns its
-                    // own steak.
-                    if (i.transform.root.gameObject.name.ToLower().Contains("rat"))
+                    // Matched by the root object's name; a rat with several colliders is cooked
+                    // once.
+                    if (i.transform.root.gameObject.name.ToLower().Contains("rat") && !cooked.Contains(i.transform.root.gameObject))
                     {
+                        cooked.Add(i.transform.root.gameObject);
                         Instantiate(GameObject.Find("nullSteak"), sphereChecker.position, Quaternion.identity);
                         GameObject parent = i.transform.root.gameObject;
 

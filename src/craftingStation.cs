@@ -53,6 +53,7 @@ namespace SurvivalMod
                 bool removeStick = false;
                 bool removeRock = false;
                 bool removeMetal = false;
+                bool removeEder22 = false;
 
                 if (items.Length != 0)
                 {
@@ -155,6 +156,7 @@ namespace SurvivalMod
                     {
                         Instantiate(PoolManager.GetPool("Sidearm Eder22").Prefab, this.transform.GetChild(0).transform.position, Quaternion.identity);
                         didcraft = true;
+                        removeEder22 = true;
                     }
                     else if (stickitems.Count == 0 && rockitems.Count == 0 && metalitems.Count == 2)
                     {
@@ -220,9 +222,8 @@ namespace SurvivalMod
                         destroyWorkbenchItems(metalitems);
                     }
 
-                    // Parts are removed whenever all three are present, even if another recipe was
-                    // what crafted.
-                    if (eder22sliddee && eder22gripp && eder22barrel && eder22itemss.Count == 3)
+                    // Parts are removed only when the sidearm was crafted from them.
+                    if (removeEder22)
                     {
                         destroyWorkbenchItems(eder22itemss);
                     }

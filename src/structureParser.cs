@@ -92,7 +92,7 @@ namespace SurvivalMod
                 BinaryFormatter formatter = new BinaryFormatter();
                 // The binder limits which types a save file may produce.
                 formatter.Binder = new saveStructureBinder();
-                FileStream stream = new FileStream(path, FileMode.Open);
+                using FileStream stream = new FileStream(path, FileMode.Open);
                 // If the file holds something other than a list, the cast gives null and
                 // structures becomes null.
                 List<saveStructure> data = formatter.Deserialize(stream) as List<saveStructure>;

@@ -29,9 +29,8 @@ namespace SurvivalMod
         {
             if (isFalling)
             {
-                // Euler angles read 0 to 360, so a tilt past the other way shows as about 302 and
-                // also passes this check.
-                if (Mathf.Abs(transform.eulerAngles.z) >= 58f || Mathf.Abs(transform.eulerAngles.x) >= 58)
+                // Euler angles read 0 to 360, so each is taken as a tilt either way from upright.
+                if (Mathf.Abs(Mathf.DeltaAngle(0f, transform.eulerAngles.z)) >= 58f || Mathf.Abs(Mathf.DeltaAngle(0f, transform.eulerAngles.x)) >= 58)
                 {
                     // The log template is copied at the tree's pose before the tree is removed.
                     Instantiate(logs.gameObject, transform.position, transform.rotation);

@@ -33,9 +33,11 @@ namespace SurvivalMod
                 RaycastHit hit;
                 // Same downward cast as ore veins, 60 units around.
                 Physics.Raycast(new Vector3(transform.position.x + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist), transform.position.y, transform.position.z + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist)), Vector3.down, out hit, 10000);
-                // The hit is not checked, so a missed cast places the tree at the zero default
-                // point.
-                GameObject tree = Instantiate<GameObject>(defaultTree, hit.point, Quaternion.identity, transform);
+                // A missed cast skips that attempt, as with ore veins.
+                if (hit.transform != null)
+                {
+                    GameObject tree = Instantiate<GameObject>(defaultTree, hit.point, Quaternion.identity, transform);
+                }
             }
         }
     }

@@ -35,13 +35,6 @@ namespace UnityEngine
             return Raycast(origin, direction, out RaycastHit hit, maxDistance);
         }
 
-        // Layer mask 0 names no layer, so it hits nothing.
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            hitInfo = default(RaycastHit);
-            return layerMask != 0 && Raycast(origin, direction, out hitInfo, maxDistance);
-        }
-
         // Nearest box the ray enters within maxDistance; a ray starting inside a box doesn't hit it.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -121,9 +114,11 @@ namespace UnityEngine
 
     public class Mesh : Object { }
 
+    // mesh and sharedMesh are one slot here; no copy is made on read.
     public class MeshFilter : Component
     {
         public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 }
 

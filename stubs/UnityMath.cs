@@ -109,6 +109,13 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) { return Math.Abs(f); }
+
+        // The shortest turn from current to target, in -180 to 180 degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = ((target - current) % 360f + 360f) % 360f;
+            return d > 180f ? d - 360f : d;
+        }
     }
 
     public static class Random

@@ -95,6 +95,7 @@ namespace SurvivalMod.Tests
             Assert.Null(target.GetComponent<MeshFilter>().mesh);
             input.touchpadAxis = new Vector2(0, 0.9f);
             Engine.Step();
+            Engine.Step();
             input.touchpadAxis = new Vector2(0, 0);
             Assert.Equal("cabinBlueprint", text.text);
 
@@ -109,6 +110,11 @@ namespace SurvivalMod.Tests
             Engine.Run(0.1f);
             Hold(ref input.primaryInteractionButtonDown);
             Assert.Equal(2, Host.Named("cabinBlueprint(Clone)").Length);
+            Hold(ref input.bButtonDown);
+            Hold(ref input.primaryInteractionButtonDown);
+            Engine.Step();
+            placed = Host.Named("cabinBlueprint(Clone)").Single();
+            Hold(ref input.bButtonDown);
 
             Feed(placed, "TreeLogs", 5);
             Assert.Single(Host.Named("cabinStructure(Clone)"));

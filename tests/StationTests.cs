@@ -56,11 +56,19 @@ namespace SurvivalMod.Tests
             Assert.Single(Host.Named("Horror Axe(Clone)"));
             Assert.Equal(new[] { "Eder22Slide(Clone)" }, Physics.OverlapSphere(area, 0.6f).Select(c => c.name));
 
+            Put("Eder22Grip", 1, area);
+            Put("Eder22Barrel", 1, area);
+            Put("MetalIngot", 1, area);
+            Host.Press(Host.Find("craftingStation"));
+            Engine.Step();
+            Assert.Single(Host.Named("Flashlight(Clone)"));
+            Assert.Equal(3, Physics.OverlapSphere(area, 0.6f).Length);
+
             Put("BushSticks", 3, area);
             Put("Rock", 3, area);
             Host.Press(Host.Find("craftingStation"));
             Engine.Step();
-            Assert.Equal(7, Physics.OverlapSphere(area, 0.6f).Length);
+            Assert.Equal(9, Physics.OverlapSphere(area, 0.6f).Length);
             Assert.Single(Host.Named("Horror Axe(Clone)"));
         }
 
@@ -86,6 +94,9 @@ namespace SurvivalMod.Tests
             Assert.Equal(7, DayNightCycle.huntParent.Count);
             GameObject rat = DayNightCycle.huntParent[2];
             rat.transform.position = Area("stickGrillStructure");
+            Transform head = new GameObject("head").AddComponent<Collider>().transform;
+            head.parent = rat.transform;
+            head.localPosition = Vector3.zero;
             Host.Press(Host.Find("stickGrillStructure"));
             Engine.Step();
             Assert.False(rat);

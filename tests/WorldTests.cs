@@ -36,6 +36,7 @@ namespace SurvivalMod.Tests
             Assert.Equal(10, tree.GetComponent<ParticleSystem>().playCount);
             Assert.False(tree.GetComponent<Rigidbody>().isKinematic);
             Assert.Equal(3f, tree.GetComponent<Rigidbody>().torque.x, 3);
+            tree.transform.rotation = Quaternion.Euler(0, 0, -5);
             Engine.Step();
             Assert.True(tree);
 
