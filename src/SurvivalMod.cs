@@ -59,6 +59,9 @@ namespace SurvivalMod
             // Setup runs only for map names containing thefordest, in any case.
             if (obj.ToLower().Contains("thefordest"))
             {
+                // The lists still hold the objects of an earlier load, destroyed with its scene.
+                BlueprintGun.allBlueprints.Clear();
+                DayNightCycle.huntParent.Clear();
                 // Player is made invincible on this map when a health component is present.
                 if (Player.FindRigManager().GetComponent<Player_Health>()) // See comment below
                     Player.FindRigManager().GetComponent<Player_Health>().healthMode = Player_Health.HealthMode.Invincible; // unhollower/il2cpp problems in mods...

@@ -127,12 +127,15 @@ namespace SurvivalMod.Tests
         public void SavedStructuresAreRestoredOnTheNextLoad()
         {
             Host.Load();
+            Engine.Run(10f);
             GameObject cabin = Host.Find("cabinBlueprint");
             cabin.transform.rotation = Quaternion.Euler(0, 45, 0);
             Feed(cabin, "TreeLogs", 5);
             structureParser.addObject(new saveStructure(cabin.transform, "ghostStructure"));
 
             CustomMaps.CustomMaps.LoadMap("TheFordest");
+            Assert.All(BlueprintGun.allBlueprints, b => Assert.True(b));
+            Assert.Empty(DayNightCycle.huntParent);
             GameObject restored = Host.Named("cabinStructure(Clone)").Single();
             Assert.Equal(cabin.transform.position, restored.transform.position);
             Near(new Vector3(270, 45, 0), restored.transform.eulerAngles);

@@ -43,13 +43,11 @@ namespace SurvivalMod.Tests
         public static string SaveFile { get { return Path.Combine(MelonLoaderBase.UserDataPath, "SurvivalModSaveData.poop"); } }
         public static string Preferences { get { return Path.Combine(MelonLoaderBase.UserDataPath, "MelonPreferences.cfg"); } }
 
-        // Loads the map with no save file and empty static lists, then runs the first frame.
+        // Loads the map with no save file and no saved structures, then runs the first frame.
         public static void Load(string map = "TheFordest")
         {
             File.Delete(SaveFile);
             structureParser.structures.Clear();
-            BlueprintGun.allBlueprints.Clear();
-            DayNightCycle.huntParent.Clear();
             CustomMaps.CustomMaps.LoadMap(map);
             Engine.Step();
         }
