@@ -32,7 +32,7 @@ namespace SurvivalMod
         /// </summary>
         float fireRate = 0.5f;
         Text uiText;
-        Transform emmiter;
+        Transform emitter;
         int index;
 
         public Grip grip;
@@ -73,7 +73,7 @@ namespace SurvivalMod
             {
                 if (hand != null)
                 {
-                    RaycastHit hitt;
+                    RaycastHit shotHit;
                     if (buildMode)
                     {
                         if (target != null)
@@ -81,7 +81,7 @@ namespace SurvivalMod
                             RaycastHit hit;
                             // The preview follows the ray hit each physics step; with no hit it
                             // stays where it last was.
-                            Physics.Raycast(emmiter.position, emmiter.transform.forward, out hit, 20f);
+                            Physics.Raycast(emitter.position, emitter.transform.forward, out hit, 20f);
                             if (hit.transform != null)
                             {
                                 target.transform.position = hit.point;
@@ -116,20 +116,20 @@ namespace SurvivalMod
                     touchpadUp = hand.controller.GetTouchpadAxis().y >= 0.8f;
                     // Placement needs a trigger press, a ray hit, the cooldown elapsed and build
                     // mode; the placed copy takes the preview's rotation.
-                    if (hand.controller.GetPrimaryInteractionButtonDown() && Physics.Raycast(emmiter.position, emmiter.transform.forward, 20f) && fireTick >= fireRate && buildMode)
+                    if (hand.controller.GetPrimaryInteractionButtonDown() && Physics.Raycast(emitter.position, emitter.transform.forward, 20f) && fireTick >= fireRate && buildMode)
                     {
-                        Physics.Raycast(emmiter.position, emmiter.transform.forward, out hitt, 20f);
-                        Instantiate(allBlueprints[index], hitt.point, target.rotation);
+                        Physics.Raycast(emitter.position, emitter.transform.forward, out shotHit, 20f);
+                        Instantiate(allBlueprints[index], shotHit.point, target.rotation);
                         fireTick = 0f;
                     }
                     if (!buildMode)
                     {
                         if (hand.controller.GetPrimaryInteractionButtonDown())
                         {
-                            Physics.Raycast(emmiter.position, emmiter.transform.forward, out hitt, 20f);
-                            if (hitt.transform != null && hitt.transform.GetComponent<blueprintHandler>())
+                            Physics.Raycast(emitter.position, emitter.transform.forward, out shotHit, 20f);
+                            if (shotHit.transform != null && shotHit.transform.GetComponent<blueprintHandler>())
                             {
-                                Destroy(hitt.transform.gameObject);
+                                Destroy(shotHit.transform.gameObject);
                             }
                             fireTick = 0f;
                         }
@@ -158,7 +158,7 @@ namespace SurvivalMod
         {
             target = GameObject.Find("blueprintTarget").transform;
             uiText = GetComponentInChildren<Text>();
-            emmiter = transform.GetChild(0);
+            emitter = transform.GetChild(0);
             refreshUI();
         }
 

@@ -67,13 +67,13 @@ namespace SurvivalMod
                     Player.FindRigManager().GetComponent<Player_Health>().healthMode = Player_Health.HealthMode.Invincible; // unhollower/il2cpp problems in mods...
                 if (GameObject.Find("blueprintParent") != null)
                 {
-                    Transform blueprotients = GameObject.Find("blueprintParent").transform;
-                    if (blueprotients.childCount > 0)
+                    Transform blueprints = GameObject.Find("blueprintParent").transform;
+                    if (blueprints.childCount > 0)
                     {
-                        for (int i = 0; i < blueprotients.childCount; i++)
+                        for (int i = 0; i < blueprints.childCount; i++)
                         {
-                            blueprotients.GetChild(i).gameObject.AddComponent<blueprintHandler>();
-                            BlueprintGun.allBlueprints.Add(blueprotients.transform.GetChild(i).gameObject);
+                            blueprints.GetChild(i).gameObject.AddComponent<blueprintHandler>();
+                            BlueprintGun.allBlueprints.Add(blueprints.transform.GetChild(i).gameObject);
                         }
                     }
                 }

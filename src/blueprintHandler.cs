@@ -14,7 +14,7 @@ namespace SurvivalMod
         public string outputStructure = "cabinStructure";
         public int resourceNeeded = 5;
 
-        AudioSource audioSrcl;
+        AudioSource audioSrc;
 
         /// <summary>
         /// Resource type comes from this object's own name: "stick" first, then "rock" or "forge"
@@ -22,7 +22,7 @@ namespace SurvivalMod
         /// </summary>
         void Start()
         {
-            audioSrcl = GetComponent<AudioSource>();
+            audioSrc = GetComponent<AudioSource>();
             if (gameObject.name.ToLower().Contains("stick"))
             {
                 resource = "stick";
@@ -48,8 +48,8 @@ namespace SurvivalMod
                 Destroy(other.gameObject);
                 //add to resources put
                 resourcePut++;
-                if (audioSrcl != null && audioSrcl.clip != null)
-                    audioSrcl.Play();
+                if (audioSrc != null && audioSrc.clip != null)
+                    audioSrc.Play();
 
                 if (resourcePut >= resourceNeeded)
                 {

@@ -44,11 +44,11 @@ namespace SurvivalMod
                 List<GameObject> stickitems = new List<GameObject>();
                 List<GameObject> rockitems = new List<GameObject>();
                 List<GameObject> metalitems = new List<GameObject>();
-                List<GameObject> eder22itemss = new List<GameObject>();
+                List<GameObject> eder22items = new List<GameObject>();
 
                 bool eder22barrel = false;
-                bool eder22gripp = false;
-                bool eder22sliddee = false;
+                bool eder22grip = false;
+                bool eder22slide = false;
 
                 bool removeStick = false;
                 bool removeRock = false;
@@ -78,17 +78,17 @@ namespace SurvivalMod
                         if (i.gameObject.name.Contains("Eder22Barrel"))
                         {
                             eder22barrel = true;
-                            eder22itemss.Add(i.gameObject);
+                            eder22items.Add(i.gameObject);
                         }
                         if (i.gameObject.name.Contains("Eder22Grip"))
                         {
-                            eder22gripp = true;
-                            eder22itemss.Add(i.gameObject);
+                            eder22grip = true;
+                            eder22items.Add(i.gameObject);
                         }
                         if (i.gameObject.name.Contains("Eder22Slide"))
                         {
-                            eder22sliddee = true;
-                            eder22itemss.Add(i.gameObject);
+                            eder22slide = true;
+                            eder22items.Add(i.gameObject);
                         }
 
                     }
@@ -152,7 +152,7 @@ namespace SurvivalMod
 
                         removeMetal = true;
                     }
-                    else if (stickitems.Count == 0 && rockitems.Count == 0 && metalitems.Count == 0 && eder22sliddee && eder22gripp && eder22barrel && eder22itemss.Count == 3)
+                    else if (stickitems.Count == 0 && rockitems.Count == 0 && metalitems.Count == 0 && eder22slide && eder22grip && eder22barrel && eder22items.Count == 3)
                     {
                         Instantiate(PoolManager.GetPool("Sidearm Eder22").Prefab, this.transform.GetChild(0).transform.position, Quaternion.identity);
                         didcraft = true;
@@ -225,7 +225,7 @@ namespace SurvivalMod
                     // Parts are removed only when the sidearm was crafted from them.
                     if (removeEder22)
                     {
-                        destroyWorkbenchItems(eder22itemss);
+                        destroyWorkbenchItems(eder22items);
                     }
 
 
