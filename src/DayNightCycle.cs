@@ -90,13 +90,13 @@ namespace SurvivalMod
             Transform playerTransform = Player.FindPlayer().transform;
 
             // Tops enemies up to 5 within 15 units of the player, all aggroed on the player.
-            int num = maxEnemies - enemyParent.childCount;
-            for (int i = 0; i < num; i++)
+            int enemiesToSpawn = maxEnemies - enemyParent.childCount;
+            for (int i = 0; i < enemiesToSpawn; i++)
             {
 
-                GameObject test2 = Instantiate(PoolManager.GetPool("Ford EarlyExit").Prefab, new Vector3(playerTransform.position.x + UnityEngine.Random.Range(-15f, 15f), playerTransform.position.y, playerTransform.position.z + UnityEngine.Random.Range(-15f, 15f)), Quaternion.identity, enemyParent);
-                test2.GetComponent<AIBrain>().behaviour.SetAgro(Player.FindPlayer().GetComponentInChildren<TriggerRefProxy>());
-                test2.GetComponent<AIBrain>().behaviour.enableThrowAttack = false;
+                GameObject enemy = Instantiate(PoolManager.GetPool("Ford EarlyExit").Prefab, new Vector3(playerTransform.position.x + UnityEngine.Random.Range(-15f, 15f), playerTransform.position.y, playerTransform.position.z + UnityEngine.Random.Range(-15f, 15f)), Quaternion.identity, enemyParent);
+                enemy.GetComponent<AIBrain>().behaviour.SetAgro(Player.FindPlayer().GetComponentInChildren<TriggerRefProxy>());
+                enemy.GetComponent<AIBrain>().behaviour.enableThrowAttack = false;
             }
         }
 
@@ -106,13 +106,13 @@ namespace SurvivalMod
 
             // Tops the rat list up to 7; rats destroyed without leaving the list still count
             // toward it.
-            int num2 = maxFoods - huntParent.Count;
-            for (int i = 0; i < num2; i++)
+            int ratsToSpawn = maxFoods - huntParent.Count;
+            for (int i = 0; i < ratsToSpawn; i++)
             {
-                GameObject gg = Instantiate(PoolManager.GetPool("Null Rat").Prefab, new Vector3(WorldPos.x + UnityEngine.Random.Range(-25f, 25f), WorldPos.y, WorldPos.z + UnityEngine.Random.Range(-25f, 25f)), Quaternion.identity);
-                nullRatIndexManager index = gg.AddComponent<nullRatIndexManager>();
-                huntParent.Add(gg);
-                index.index = huntParent.IndexOf(gg);
+                GameObject rat = Instantiate(PoolManager.GetPool("Null Rat").Prefab, new Vector3(WorldPos.x + UnityEngine.Random.Range(-25f, 25f), WorldPos.y, WorldPos.z + UnityEngine.Random.Range(-25f, 25f)), Quaternion.identity);
+                nullRatIndexManager ratIndex = rat.AddComponent<nullRatIndexManager>();
+                huntParent.Add(rat);
+                ratIndex.index = huntParent.IndexOf(rat);
             }
 
         }

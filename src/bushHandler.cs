@@ -11,7 +11,7 @@ namespace SurvivalMod
         public bushHandler(IntPtr intPtr) : base(intPtr) { }
 
         static Transform stickParent;
-        Transform logs;
+        Transform sticks;
 
         float health = 20f;
 
@@ -48,10 +48,10 @@ namespace SurvivalMod
                 health -= collision.impactForceSum.magnitude;
                 if (health <= 0)
                 {
-                    logs = GameObject.Find("BushSticks").transform;
+                    sticks = GameObject.Find("BushSticks").transform;
                     // stickParent is static and is set by the first checkForMax call; before then
                     // sticks spawn without a parent.
-                    Instantiate(logs.gameObject, transform.position, Quaternion.identity, stickParent);
+                    Instantiate(sticks.gameObject, transform.position, Quaternion.identity, stickParent);
                     checkForMax();
                     Destroy(transform.gameObject);
                 }
@@ -69,8 +69,8 @@ namespace SurvivalMod
             // e.g. 53 children removes 3.
             if (stickParent.childCount > maxSticks)
             {
-                int num = stickParent.childCount - maxSticks;
-                for (int i = 0; i < num; i++)
+                int excessSticks = stickParent.childCount - maxSticks;
+                for (int i = 0; i < excessSticks; i++)
                 {
                     Destroy(stickParent.GetChild(i).gameObject);
                 }
@@ -79,8 +79,8 @@ namespace SurvivalMod
             // the end of the frame.
             if (GameObject.Find("BushParent").transform.childCount < maxBushes)
             {
-                int num1 = maxBushes - GameObject.Find("BushParent").transform.childCount;
-                for (int i = 0; i < num1; i++)
+                int bushesToSpawn = maxBushes - GameObject.Find("BushParent").transform.childCount;
+                for (int i = 0; i < bushesToSpawn; i++)
                 {
                     Transform p = GameObject.Find("BushParent").transform;
                     // The first child serves as the template for new bushes, so BushParent must

@@ -14,7 +14,7 @@ namespace SurvivalMod
 
         private AudioSource audioSrc;
 
-        Transform logs;
+        Transform ores;
 
         ParticleSystem ps;
 
@@ -37,13 +37,13 @@ namespace SurvivalMod
                 health -= collision.impactForceSum.magnitude;
                 if (health <= 0)
                 {
-                    logs = GameObject.Find("OreVeinOres").transform;
+                    ores = GameObject.Find("OreVeinOres").transform;
                     // Drop spawns 3 units above the vein; its first child gets a small random
                     // sideways push.
-                    GameObject g = Instantiate(logs.gameObject, new Vector3(transform.position.x, transform.position.y + 3.0f, transform.position.z), Quaternion.identity);
-                    GameObject ti = g.transform.GetChild(0).gameObject;
+                    GameObject g = Instantiate(ores.gameObject, new Vector3(transform.position.x, transform.position.y + 3.0f, transform.position.z), Quaternion.identity);
+                    GameObject firstOre = g.transform.GetChild(0).gameObject;
                     // Integer Range excludes the upper bound, so the push is -2 to 1 on each axis.
-                    ti.GetComponent<Rigidbody>().AddForce(new Vector3(UnityEngine.Random.Range(-2, 2), 0.0f, UnityEngine.Random.Range(-2, 2)));
+                    firstOre.GetComponent<Rigidbody>().AddForce(new Vector3(UnityEngine.Random.Range(-2, 2), 0.0f, UnityEngine.Random.Range(-2, 2)));
 
                     Destroy(transform.gameObject);
                 }

@@ -29,8 +29,8 @@ namespace SurvivalMod
         {
             // Counts this object's own children, which includes the template at child 0, so 49
             // spawned rocks plus the template fill it.
-            int amtMetalToSpawn = maxRocks - transform.childCount;
-            for (int i = 0; i < amtMetalToSpawn; i++)
+            int amtRocksToSpawn = maxRocks - transform.childCount;
+            for (int i = 0; i < amtRocksToSpawn; i++)
             {
                 // No raycast here; rocks appear 7 units below the spawner within 30 units on x and
                 // z.

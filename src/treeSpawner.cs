@@ -27,8 +27,8 @@ namespace SurvivalMod
         void SpawnTrees()
         {
             // Child 0 is the template and counts toward the 45.
-            int amtMetalToSpawn = maxTrees - transform.childCount;
-            for (int i = 0; i < amtMetalToSpawn; i++)
+            int amtTreesToSpawn = maxTrees - transform.childCount;
+            for (int i = 0; i < amtTreesToSpawn; i++)
             {
                 RaycastHit hit;
                 // Same downward cast as ore veins, 60 units around.
