@@ -47,7 +47,7 @@ namespace SurvivalMod
                     // doesn't fire every frame.
                     foodBar.value = maxFood / 2;
 
-                    FindObjectOfType<Player_Health>().TAKEDAMAGE(2147483647);
+                    FindObjectOfType<Player_Health>().TAKEDAMAGE(int.MaxValue);
 
 
                 }

@@ -35,7 +35,7 @@ namespace SurvivalMod
                 // No raycast here; rocks appear 7 units below the spawner within 30 units on x and
                 // z.
                 Vector3 spawnPos = new Vector3(transform.position.x + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist), transform.position.y - 7, transform.position.z + UnityEngine.Random.Range(-randomBufferDist, randomBufferDist));
-                GameObject spawnedRock = Instantiate<GameObject>(defaultRock, spawnPos, Quaternion.identity, transform);
+                Instantiate(defaultRock, spawnPos, Quaternion.identity, transform);
             }
         }
     }

@@ -84,7 +84,6 @@ namespace SurvivalMod
         }
         public static List<saveStructure> load()
         {
-            List<saveStructure> save = new List<saveStructure>();
             string path = MelonLoaderBase.UserDataPath + "/SurvivalModSaveData.poop";
             if (File.Exists(path))
             {

@@ -36,7 +36,7 @@ namespace SurvivalMod
                 // A missed cast skips that attempt, as with ore veins.
                 if (hit.transform != null)
                 {
-                    GameObject tree = Instantiate<GameObject>(defaultTree, hit.point, Quaternion.identity, transform);
+                    Instantiate(defaultTree, hit.point, Quaternion.identity, transform);
                 }
             }
         }
